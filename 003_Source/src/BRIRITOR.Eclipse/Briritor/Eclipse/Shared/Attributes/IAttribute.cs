@@ -1,0 +1,7 @@
+namespace BRIRITOR.Eclipse.Shared.Attributes
+{
+    public interface IAttribute<T>
+    {
+        T Value { get; }
+    }
+}

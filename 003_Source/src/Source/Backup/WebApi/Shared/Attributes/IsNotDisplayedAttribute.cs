@@ -1,0 +1,16 @@
+using System;
+
+namespace BRIRITOR.Eclipse.Shared.Attributes
+{
+    public sealed class IsNotDisplayedAttribute : Attribute, IAttribute<bool>
+    {
+        private readonly bool value;
+
+        public IsNotDisplayedAttribute(bool category)
+        {
+            value = category;
+        }
+
+        public bool Value => value;
+    }
+}

@@ -1,0 +1,6 @@
+namespace BRIRITOR.Eclipse.Shared.Models;
+
+public class ConnectionStringsConfig
+{
+    public Dictionary<string, string> ConnectionStrings { get; set; } = [];
+}

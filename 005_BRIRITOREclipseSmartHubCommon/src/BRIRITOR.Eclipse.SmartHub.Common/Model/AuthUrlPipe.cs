@@ -1,0 +1,3 @@
+namespace BRIRITOR.Eclipse.SmartHub.Common.Model;
+
+public record AuthUrlPipe(string AuthUrl, string State);
