@@ -5,15 +5,11 @@ using BRIRITOR.Eclipse.SmartHub.Data.Entities;
 
 namespace BRIRITOR.Eclipse.SmartHub.Data.Repositories
 {
-    public class AuthTokenRepository : GenericRepository<AuthToken>, IAuthTokenRepository
+    public partial class AuthTokenRepository
     {
-        public AuthTokenRepository(ApplicationDbContext dbContext) : base(dbContext)
-        {
-        }
-
         public async Task<AuthToken> AddOrUpdate(AuthToken entity)
         {
-            var connectionExist = await _dbContext.AuthTokens.FirstOrDefaultAsync(item => item.ServerConnectionId == entity.ServerConnectionId);
+            var connectionExist = await _context.AuthTokens.FirstOrDefaultAsync(item => item.ServerConnectionId == entity.ServerConnectionId);
             if (connectionExist != null)
             {
                 connectionExist.RefreshToken = entity.RefreshToken;
@@ -21,20 +17,14 @@ namespace BRIRITOR.Eclipse.SmartHub.Data.Repositories
                 connectionExist.ExpiredAt =entity.ExpiredAt;
                 connectionExist.ServerConnectionId = entity.ServerConnectionId;
                 connectionExist.TokenType = entity.TokenType;
-                _dbContext.AuthTokens.Update(connectionExist);
+                _context.AuthTokens.Update(connectionExist);
             }
             else
             {
-                _dbContext.AuthTokens.Add(entity);
+                _context.AuthTokens.Add(entity);
             }
-           await  _dbContext.SaveChangesAsync();
+           await  _context.SaveChangesAsync();
             return entity;
-        }
-
-        public async Task<bool> IsTokenExist(int connectionId)
-        {
-           var connExist=await _dbContext.AuthTokens.FirstOrDefaultAsync(item => item.ServerConnectionId == connectionId);
-           return connExist != null;
         }
     }
 }

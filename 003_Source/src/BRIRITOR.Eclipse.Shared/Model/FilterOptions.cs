@@ -71,6 +71,8 @@ public enum JobStatusEnum
     Completed,
     [Description("Failed")]
     Failed,
+    [Description("Error")]
+    Error,
 }
 
 #endregion

@@ -11,5 +11,15 @@ namespace BRIRITOR.Eclipse.SmartHub.Common;
         [Description("Connecting")]
         Connecting = 2,
         [Description("Processing")]
-        Processing = 3
+        Processing = 3,
+        [Description("Not Started")]
+        NotStarted = 4,
+        [Description("Connected")]
+        Connected = 5,
+        [Description("Failed")]
+        Failed = 6,
+        [Description("Offline")]
+        Offline = 7,
+        [Description("Authenticated")]
+        Authenticated = 8
     }

@@ -568,4 +568,8 @@ public enum ExceptionErrorCode
     [Description("The record already updated by other user")]
     [ExceptionCategory("Record already updated by other user")]
     RecordAlreadyUpdatedByOtherUser = 11000,
+
+    [Description("Unspecified error")]
+    [ExceptionCategory("Unspecified Error")]
+    Unspecified = 99999,
 }

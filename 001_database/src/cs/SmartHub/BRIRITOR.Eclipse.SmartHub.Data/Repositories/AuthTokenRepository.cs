@@ -4,7 +4,7 @@ using BRIRITOR.Eclipse.SmartHub.Data.Entities;
 
 namespace BRIRITOR.Eclipse.SmartHub.Data.Repositories;
 
-public class AuthTokenRepository : IAuthTokenRepository, IGenericRepository<AuthToken>
+public partial class AuthTokenRepository : IAuthTokenRepository, IGenericRepository<AuthToken>
 {
     private readonly ApplicationDbContext _context;
     private readonly DbSet<AuthToken> _dbSet;
@@ -48,21 +48,6 @@ public class AuthTokenRepository : IAuthTokenRepository, IGenericRepository<Auth
             _dbSet.Remove(authTokenToDelete);
             await _context.SaveChangesAsync();
         }
-    }
-    public async Task<AuthToken> AddOrUpdate(AuthToken entity)
-    {
-        var result = await GetByConnIdAsync(entity.ServerConnectionId);
-        var authTokenToInsert = result.Value;
-
-        if(authTokenToInsert is null){
-            entity.UpdatedAt = DateTime.UtcNow;
-            await _context.AddAsync(entity);
-        }else {
-            authTokenToInsert.RefreshToken = entity.RefreshToken;
-            authTokenToInsert.UpdatedAt = DateTime.UtcNow;
-        }
-        await _context.SaveChangesAsync();
-        return entity;
     }
     public Task<bool> IsTokenExist(int connectionId)
     {
