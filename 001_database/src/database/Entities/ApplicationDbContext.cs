@@ -122,6 +122,9 @@ namespace BRIRITOR.Eclipse.SmartHub.Data.Entities
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
             modelBuilder.Entity<ServerConnection>().ToTable("ServerConnections");
+            // as the migrations' model snapshot has them
+            modelBuilder.Entity<ServerConnection>().Property(s => s.ServerName).IsRequired();
+            modelBuilder.Entity<ServerConnection>().Property(s => s.ServerUrl).IsRequired();
             Log.Debug("Database model configured");
         }
 

@@ -8,12 +8,9 @@ using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Logging;
 using Serilog.Core;
 using BRIRITOR.Eclipse.Shared.Model;
-using BRIRITOR.Eclipse.Shared.Model.TaxService;
 using BRIRITOR.Eclipse.SmartHub.Common.Extensions;
 using BRIRITOR.Eclipse.SmartHub.Data.Entities;
 using BRIRITOR.Eclipse.SmartHub.Data.Repositories;
-using BRIRITOR.Eclipse.SmartHub.Server.Client;
-using BRIRITOR.Eclipse.SmartHub.Server.Exceptions;
 using BRIRITOR.Eclipse.SmartHub.Server.Properties;
 
 namespace BRIRITOR.Eclipse.SmartHub.Server.Services;

@@ -2,7 +2,6 @@ using ErrorOr;
 using Microsoft.AspNetCore.SignalR;
 using BRIRITOR.Eclipse.SmartHub.Common;
 using BRIRITOR.Eclipse.SmartHub.Common.Model.ClientService;
-using BRIRITOR.Eclipse.SmartHub.Common.Model.ServerService;
 using BRIRITOR.Eclipse.SmartHub.Data.Entities;
 using BRIRITOR.Eclipse.SmartHub.Data.Repositories;
 using Serilog;

@@ -662,8 +662,7 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
 
             if (serverConnection != null)
             {
-                var currentHubConnection = _connections[serverConnection.Id];
-                if (currentHubConnection.State == HubConnectionState.Connected)
+                if (_connections.TryGetValue(serverConnection.Id, out var currentHubConnection) && currentHubConnection.State == HubConnectionState.Connected)
                 {
                     try
                     {

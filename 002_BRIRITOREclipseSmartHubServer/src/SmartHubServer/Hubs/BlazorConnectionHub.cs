@@ -148,7 +148,7 @@ public class BlazorConnectionHub : Hub
         try
         {
             var result = await _clientAuthenticationService.SignInAsync(connection, isAuthenticateOnly);
-            return new EclipseResult<AuthUrlPipe>(result.Value, null);
+            return new EclipseResult<AuthUrlPipe>(result.Value, result.IsError ? result.FirstError.Description : null);
         }
         catch (Exception ex)
         {

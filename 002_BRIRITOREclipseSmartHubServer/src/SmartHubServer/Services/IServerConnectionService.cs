@@ -1,7 +1,6 @@
 using ErrorOr;
 using Microsoft.AspNetCore.SignalR;
 using BRIRITOR.Eclipse.SmartHub.Common;
-using BRIRITOR.Eclipse.SmartHub.Common.Infrastructure;
 using BRIRITOR.Eclipse.SmartHub.Common.Model;
 using BRIRITOR.Eclipse.SmartHub.Common.Model.ClientService;
 using BRIRITOR.Eclipse.SmartHub.Data.Entities;
