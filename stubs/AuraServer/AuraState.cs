@@ -6,7 +6,8 @@ namespace AuraServer;
 
 public class AuraState
 {
-    public ConcurrentDictionary<string, bool> Codes { get; } = new();
+    /// <summary>Authorization codes with the PKCE challenge they were issued for.</summary>
+    public ConcurrentDictionary<string, string> Codes { get; } = new();
     public ConcurrentDictionary<string, bool> RefreshTokens { get; } = new();
     /// <summary>Access tokens with the time they expire.</summary>
     public ConcurrentDictionary<string, DateTime> AccessTokens { get; } = new();
