@@ -1,12 +1,8 @@
 using Microsoft.AspNetCore.SignalR.Client;
 using Serilog;
 using System.Text.Json;
-using BRIRITOR.Eclipse.Shared.Errors;
-using BRIRITOR.Eclipse.Shared.Responses;
 using BRIRITOR.Eclipse.SmartHub.Common.Model;
 using BRIRITOR.Eclipse.SmartHub.Common.Model.ClientService;
-using BRIRITOR.Eclipse.SmartHub.Data.Life900;
-using BRIRITOR.Eclipse.SmartHub.Data.Model;
 
 namespace BRIRITOR.Eclipse.SmartHub.UI.Services
 {

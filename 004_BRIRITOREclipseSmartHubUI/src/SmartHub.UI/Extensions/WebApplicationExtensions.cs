@@ -13,6 +13,7 @@ using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Serilog;
+using BRIRITOR.Eclipse.SmartHub.Common.Constant;
 using BRIRITOR.Eclipse.SmartHub.Common.Helpers;
 using BRIRITOR.Eclipse.SmartHub.Data.Entities;
 using BRIRITOR.Eclipse.SmartHub.Data.Repositories;
@@ -40,15 +41,26 @@ public static class WebApplicationExtensions
 
    public static void ConfigureKestrel(this IWebHostBuilder webHost)
    {
-      var pipeSecurity = CreateSystemPipeSecurity();
-      webHost.UseNamedPipes(opts =>
+      if (OperatingSystem.IsWindows())
       {
-         opts.PipeSecurity = pipeSecurity;
-         opts.CurrentUserOnly = false;
-      });
+         var pipeSecurity = CreateSystemPipeSecurity();
+         webHost.UseNamedPipes(opts =>
+         {
+            opts.PipeSecurity = pipeSecurity;
+            opts.CurrentUserOnly = false;
+         });
+      }
       webHost.ConfigureKestrel(opts =>
       {
-         opts.ListenNamedPipe("COM.Eclipse.PrintServer-2d1c40b5-b4d5-4b1d-a5d4-10ee2d1d892a");
+         if (OperatingSystem.IsWindows())
+            opts.ListenNamedPipe("COM.Eclipse.PrintServer-2d1c40b5-b4d5-4b1d-a5d4-10ee2d1d892a");
+         else
+         {
+            // Named pipes in Kestrel exist only on Windows: serve the pipe name as the Unix socket NamedPipeClientStream dials
+            var socketPath = Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + ClientOAuthConstant.NAMED_PIPE_NAME);
+            File.Delete(socketPath);
+            opts.ListenUnixSocket(socketPath);
+         }
          var port = Utils.GetFreePort();
          Log.Information($"App is running on http://localhost:{port}");
 
