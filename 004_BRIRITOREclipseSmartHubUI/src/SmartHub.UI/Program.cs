@@ -18,6 +18,8 @@ var builder = WebApplication.CreateBuilder(args);
 builder.Host.UseSerilog();
 builder.Host.AppProtectionInitialize();
 builder.WebHost.ConfigureKestrel();
+// the framework's and packages' web assets (blazor.server.js, Blazored.Toast) when run from the build output
+builder.WebHost.UseStaticWebAssets();
 builder.Services.ConfigureServices();
 builder.Services.AddScoped<AuthenticationStateProvider, CustomAuthenticationStateProvider>();
 builder.Services.AddAuthorizationCore();

@@ -10,6 +10,8 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Services
     {
         public HubConnection HubConnection { get; private set; }
 
+        private readonly SemaphoreSlim _startLock = new(1, 1);
+
         public SignalRService()
         {
             this.HubConnection = new HubConnectionBuilder()
@@ -24,29 +26,38 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Services
 
         public async Task StartAsync()
         {
-            if (this.HubConnection.State == HubConnectionState.Disconnected)
+            // pages start the one connection at once (Login: OnInitializedAsync and OnAfterRenderAsync): one start at a time
+            await _startLock.WaitAsync();
+            try
             {
-                try
+                if (this.HubConnection.State == HubConnectionState.Disconnected)
                 {
-                    await this.HubConnection.StartAsync();
+                    try
+                    {
+                        await this.HubConnection.StartAsync();
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error(ex, "Failed to start SignalR connection");
+                        throw;
+                    }
                 }
-                catch (Exception ex)
+                else if (this.HubConnection.State != HubConnectionState.Connected)
                 {
-                    Log.Error(ex, "Failed to start SignalR connection");
-                    throw;
+                    try
+                    {
+                        await this.HubConnection.StartAsync();
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error(ex, "Failed to start SignalR connection from state: {ConnectionState}", this.HubConnection.State);
+                        throw;
+                    }
                 }
             }
-            else if (this.HubConnection.State != HubConnectionState.Connected)
+            finally
             {
-                try
-                {
-                    await this.HubConnection.StartAsync();
-                }
-                catch (Exception ex)
-                {
-                    Log.Error(ex, "Failed to start SignalR connection from state: {ConnectionState}", this.HubConnection.State);
-                    throw;
-                }
+                _startLock.Release();
             }
         }
 
