@@ -279,7 +279,8 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Pages
                             var key = BRIRITOR.Eclipse.SmartHub.Common.Helpers.AppProtection.GetNamedPipeKey();
                             var encryptedError = BRIRITOR.Eclipse.SmartHub.Common.Helpers.EncryptionService.EncryptResourceObjectId(displayMessage, key);
                             var encodedError = Uri.EscapeDataString(encryptedError);
-                            Navigation.NavigateTo($"/access-denied?error={encodedError}", forceLoad: false, replace: false);
+                            // a full load, so DecryptQueryStringMiddleware gets the request
+                            Navigation.NavigateTo($"/access-denied?error={encodedError}", forceLoad: true, replace: false);
                         }
                         catch
                         {
