@@ -5,8 +5,9 @@ using BRIRITOR.Eclipse.SmartHub.Common.Model.ClientService;
 using BRIRITOR.Eclipse.SmartHub.Data.Entities;
 using BRIRITOR.Eclipse.SmartHub.Data.Repositories;
 using BRIRITOR.Eclipse.SmartHub.Server.Hubs;
+using BRIRITOR.Eclipse.SmartHub.UI.Data;
+using BRIRITOR.Eclipse.SmartHub.UI.Services;
 using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.EntityFrameworkCore;
@@ -33,7 +34,11 @@ public sealed class SmartHubFixture : IAsyncLifetime
     public WebApplication Aura { get; private set; } = null!;
     public AuraState AuraState => Aura.Services.GetRequiredService<AuraState>();
     public string AuraUrl { get; private set; } = null!;
+    /// <summary>The Server, on Kestrel at http://localhost:6758, where the UI's SignalRService dials.</summary>
     public WebApplicationFactory<BlazorConnectionHub> Server { get; } = new();
+
+    /// <summary>The UI, on Kestrel: its free port (appPort.txt) and the named pipe.</summary>
+    public WebApplicationFactory<BlazorService> Ui { get; } = new();
     public string PrintersRoot { get; } = Path.Combine(Path.GetTempPath(), "SmartHubTestPrinters-" + Guid.NewGuid().ToString("N"));
 
     public async Task InitializeAsync()
@@ -43,7 +48,10 @@ public sealed class SmartHubFixture : IAsyncLifetime
         Aura = AuraStandIn.Create(["--urls", "http://127.0.0.1:0", "--Aura:CompanyName=Test_Dealer"]);
         await Aura.StartAsync();
         AuraUrl = Aura.Urls.Single() + "/";
-        _ = Server.Server;
+        Server.UseKestrel();
+        Server.StartServer();
+        Ui.UseKestrel();
+        Ui.StartServer();
     }
 
     public async Task DisposeAsync()
@@ -53,6 +61,7 @@ public sealed class SmartHubFixture : IAsyncLifetime
             var context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
             await context.ServerConnections.Where(s => s.ServerUrl == AuraUrl).ExecuteDeleteAsync();
         }
+        await Ui.DisposeAsync();
         await Server.DisposeAsync();
         await Aura.DisposeAsync();
         Directory.Delete(PrintersRoot, true);
@@ -60,33 +69,31 @@ public sealed class SmartHubFixture : IAsyncLifetime
 
     public void RefuseAccess(bool refuse) => Aura.Configuration["Aura:RefuseAccess"] = refuse.ToString();
 
-    /// <summary>A client of BlazorConnectionHub, as the UI's SignalRService is.</summary>
+    /// <summary>The UI's client of BlazorConnectionHub.</summary>
     public async Task<HubConnection> ConnectHubAsync()
     {
-        var hub = new HubConnectionBuilder()
-            .WithUrl(new Uri(Server.Server.BaseAddress, "clientServiceHub"), options =>
-            {
-                options.HttpMessageHandlerFactory = _ => Server.Server.CreateHandler();
-                options.Transports = HttpTransportType.LongPolling;
-            })
-            .Build();
-        await hub.StartAsync();
-        return hub;
+        var signalRService = new SignalRService();
+        await signalRService.StartAsync();
+        return signalRService.HubConnection;
     }
 
     /// <summary>
-    /// SignInAsync, the browser at the Aura authorize page, and the callback as the UI's URI-scheme handler sends it.
+    /// SignInAsync, then the browser at the Aura authorize page and the callback as the UI's URI-scheme handler sends it.
     /// </summary>
     public async Task<(AuthUrlPipe AuthUrl, EclipseResult<bool> Callback)> SignInAsync(HubConnection hub, bool isAuthenticateOnly, string serverName = "Test Aura")
     {
         var signIn = await hub.InvokeAsync<EclipseResult<AuthUrlPipe>>("SignInAsync",
             new ServerConnectionApiModel { ServerUrl = AuraUrl, ServerName = serverName }, isAuthenticateOnly);
-        using var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-        var callbackUrl = (await browser.GetAsync(signIn.Value!.AuthUrl)).Headers.Location!.ToString();
-        var query = callbackUrl[(callbackUrl.IndexOf('?') + 1)..];
+        var query = new Uri(await AuthorizeAsync(signIn.Value!.AuthUrl)).Query.TrimStart('?');
         var encrypted = EncryptionService.EncryptResourceObjectId(query, AppProtection.GetNamedPipeKey());
-        var callback = await hub.InvokeAsync<EclipseResult<bool>>("HandleAuthenticationAsync", encrypted);
-        return (signIn.Value, callback);
+        return (signIn.Value, await hub.InvokeAsync<EclipseResult<bool>>("HandleAuthenticationAsync", encrypted));
+    }
+
+    /// <summary>The browser at the Aura authorize page: the callback URL it is sent on to.</summary>
+    public static async Task<string> AuthorizeAsync(string authUrl)
+    {
+        using var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+        return (await browser.GetAsync(authUrl)).Headers.Location!.ToString();
     }
 
     public async Task<ServerConnection> SavedConnectionAsync()
