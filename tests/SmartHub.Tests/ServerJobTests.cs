@@ -145,6 +145,7 @@ public class ServerJobTests(SmartHubFixture fixture)
         var saved = await ConnectedServerAsync();
         var cache = fixture.Server.Services.GetRequiredService<IMemoryCache>();
         var oldAccessToken = cache.Get<string>(saved.Id);
+        var connectedBefore = fixture.AuraState.SmartHubs.Keys.ToHashSet();
 
         var newAccessToken = await fixture.Scoped(s => s.GetRequiredService<ITokenSchedulerService>().RefreshTokenAsync(saved.Id));
 
@@ -152,10 +153,13 @@ public class ServerJobTests(SmartHubFixture fixture)
         Assert.NotEqual(oldAccessToken, newAccessToken);
         Assert.Equal(newAccessToken, cache.Get<string>(saved.Id));
         Assert.NotEqual(saved.AuthToken!.RefreshToken, (await fixture.SavedConnectionAsync()).AuthToken!.RefreshToken);
+        // the next refresh: 3 minutes before the new token (an hour) expires
+        var scheduler = await fixture.Server.Services.GetRequiredService<ISchedulerFactory>().GetScheduler();
+        var nextRefresh = (await scheduler.GetTrigger(new TriggerKey($"TokenRefreshTrigger-{saved.Id}")))!.GetNextFireTimeUtc();
+        Assert.InRange(nextRefresh!.Value, DateTimeOffset.UtcNow.AddMinutes(55), DateTimeOffset.UtcNow.AddMinutes(57));
         // the worker reconnects with the new token: the stand-in sees the printers reported again on a new connection
-        var before = fixture.AuraState.SmartHubs.Keys.ToHashSet();
         await SmartHubFixture.WaitUntilAsync(() => Task.FromResult(
-            fixture.AuraState.SmartHubs.Any(s => s.Value.ServerUrl == fixture.AuraUrl && !before.Contains(s.Key))), "the worker reconnects");
+            fixture.AuraState.SmartHubs.Any(s => s.Value.ServerUrl == fixture.AuraUrl && !connectedBefore.Contains(s.Key))), "the worker reconnects");
 
         // a refresh token the server does not know: nothing is stored
         fixture.AuraState.RefreshTokens.Clear();
