@@ -77,16 +77,20 @@ public sealed class SmartHubFixture : IAsyncLifetime
         return signalRService.HubConnection;
     }
 
-    /// <summary>
-    /// SignInAsync, then the browser at the Aura authorize page and the callback as the UI's URI-scheme handler sends it.
-    /// </summary>
+    /// <summary>SignInAsync, then the callback.</summary>
     public async Task<(AuthUrlPipe AuthUrl, EclipseResult<bool> Callback)> SignInAsync(HubConnection hub, bool isAuthenticateOnly, string serverName = "Test Aura")
     {
         var signIn = await hub.InvokeAsync<EclipseResult<AuthUrlPipe>>("SignInAsync",
             new ServerConnectionApiModel { ServerUrl = AuraUrl, ServerName = serverName }, isAuthenticateOnly);
-        var query = new Uri(await AuthorizeAsync(signIn.Value!.AuthUrl)).Query.TrimStart('?');
+        return (signIn.Value!, await CallBackAsync(hub, signIn.Value!.AuthUrl));
+    }
+
+    /// <summary>The browser at the Aura authorize page, then the callback as the UI's URI-scheme handler sends it.</summary>
+    public static async Task<EclipseResult<bool>> CallBackAsync(HubConnection hub, string authUrl)
+    {
+        var query = new Uri(await AuthorizeAsync(authUrl)).Query.TrimStart('?');
         var encrypted = EncryptionService.EncryptResourceObjectId(query, AppProtection.GetNamedPipeKey());
-        return (signIn.Value, await hub.InvokeAsync<EclipseResult<bool>>("HandleAuthenticationAsync", encrypted));
+        return await hub.InvokeAsync<EclipseResult<bool>>("HandleAuthenticationAsync", encrypted);
     }
 
     /// <summary>The browser at the Aura authorize page: the callback URL it is sent on to.</summary>

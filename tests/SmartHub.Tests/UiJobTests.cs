@@ -3,6 +3,7 @@ using System.Text.RegularExpressions;
 using Bunit;
 using BRIRITOR.Eclipse.SmartHub.Common.Helpers;
 using BRIRITOR.Eclipse.SmartHub.Common.Model;
+using BRIRITOR.Eclipse.SmartHub.Common.Model.ClientService;
 using BRIRITOR.Eclipse.SmartHub.Data.Entities;
 using BRIRITOR.Eclipse.SmartHub.UI;
 using BRIRITOR.Eclipse.SmartHub.UI.Pages;
@@ -95,9 +96,7 @@ public sealed class UiJobTests : BunitContext, IAsyncLifetime
         entry.WaitForAssertion(() => Assert.StartsWith(_fixture.AuraUrl + "oauth/authorize?", OpenedUrl()), Wait);
 
         await using var hub = await _fixture.ConnectHubAsync();
-        var query = new Uri(await SmartHubFixture.AuthorizeAsync(OpenedUrl()!)).Query.TrimStart('?');
-        var callback = await hub.InvokeAsync<EclipseResult<bool>>("HandleAuthenticationAsync",
-            EncryptionService.EncryptResourceObjectId(query, AppProtection.GetNamedPipeKey()));
+        var callback = await SmartHubFixture.CallBackAsync(hub, OpenedUrl()!);
 
         Assert.True(callback.Value, callback.ErrorMessage);
         Assert.Equal("Added by the UI", (await _fixture.SavedConnectionAsync()).ServerName);
@@ -178,7 +177,7 @@ public sealed class UiJobTests : BunitContext, IAsyncLifetime
     {
         await using var hub = await _fixture.ConnectHubAsync();
         var signIn = await hub.InvokeAsync<EclipseResult<AuthUrlPipe>>("SignInAsync",
-            new BRIRITOR.Eclipse.SmartHub.Common.Model.ClientService.ServerConnectionApiModel { ServerUrl = _fixture.AuraUrl }, true);
+            new ServerConnectionApiModel { ServerUrl = _fixture.AuraUrl }, true);
         var callbackUrl = await SmartHubFixture.AuthorizeAsync(signIn.Value!.AuthUrl);
 
         Assert.True(OAuthCallbackHandler.IsCallback([callbackUrl]));
