@@ -25,7 +25,8 @@ namespace SmartHub.Tests;
 [Collection(SmartHubCollection.Name)]
 public sealed class UiJobTests : BunitContext, IAsyncLifetime
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+    // servers saved by hand that don't answer hold the Server's hub about 12 s each when the list syncs them
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(60);
     private readonly SmartHubFixture _fixture;
 
     public UiJobTests(SmartHubFixture fixture)
