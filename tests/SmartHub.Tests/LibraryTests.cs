@@ -3,6 +3,8 @@ using BRIRITOR.Eclipse.Shared.Extensions;
 using BRIRITOR.Eclipse.SmartHub.Common.Helpers;
 using BRIRITOR.Eclipse.SmartHub.Data.Entities;
 using BRIRITOR.Eclipse.SmartHub.Data.Repositories;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Design;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
@@ -39,6 +41,16 @@ public class LibraryTests(SmartHubFixture fixture)
         Assert.False(await connections.IsServerExist(added.Id));
         Assert.False(await tokens.IsTokenExist(added.Id));
         Assert.True((await tokens.GetByConnIdAsync(added.Id)).IsError);
+    }
+
+    [Fact]
+    public void The_design_time_tools_create_the_factory_and_a_context_of_the_database()
+    {
+        // as the EF Core tools do: the factory by its parameterless constructor
+        var factory = (IDesignTimeDbContextFactory<ApplicationDbContext>)Activator.CreateInstance(typeof(ApplicationDbContextFactory))!;
+
+        using var context = factory.CreateDbContext([]);
+        Assert.True(context.Database.CanConnect());
     }
 
     [Fact]

@@ -151,12 +151,12 @@ namespace BRIRITOR.Eclipse.SmartHub.Data.Entities
                     return;
                 }
 
-                // On Windows, set permissions that allow everyone to read/write
+                // On Windows, set permissions that allow the current user to read/write
                 var fileInfo = new FileInfo(dbPath);
                 var fileSecurity = fileInfo.GetAccessControl();
 
-                // Allow everyone to read and write the database file
-                var currentUser = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null);
+                // Allow the current user to read and write the database file
+                var currentUser = System.Security.Principal.WindowsIdentity.GetCurrent().User;
                 var accessRule = new System.Security.AccessControl.FileSystemAccessRule(
                         currentUser,
                         System.Security.AccessControl.FileSystemRights.ListDirectory | System.Security.AccessControl.FileSystemRights.CreateFiles | System.Security.AccessControl.FileSystemRights.AppendData

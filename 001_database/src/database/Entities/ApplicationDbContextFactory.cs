@@ -14,6 +14,11 @@ namespace BRIRITOR.Eclipse.SmartHub.Data.Entities
     {
         private IConfiguration configuration;
 
+        // the design-time tools create the factory with no arguments
+        public ApplicationDbContextFactory()
+        {
+        }
+
         public ApplicationDbContextFactory(IConfiguration configuration)
         {
             this.configuration = configuration;
@@ -72,12 +77,12 @@ namespace BRIRITOR.Eclipse.SmartHub.Data.Entities
                     return;
                 }
 
-                // On Windows, set permissions that allow everyone to read/write
+                // On Windows, set permissions that allow the current user to read/write
                 var fileInfo = new FileInfo(dbPath);
                 var fileSecurity = fileInfo.GetAccessControl();
 
-                // Allow everyone to read and write the database file
-                var currentUser = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null);
+                // Allow the current user to read and write the database file
+                var currentUser = System.Security.Principal.WindowsIdentity.GetCurrent().User;
                 var accessRule = new System.Security.AccessControl.FileSystemAccessRule(
                     currentUser,
                     System.Security.AccessControl.FileSystemRights.ListDirectory | System.Security.AccessControl.FileSystemRights.CreateFiles | System.Security.AccessControl.FileSystemRights.AppendData
