@@ -49,6 +49,8 @@ public class PdfViewer : IDisposable
             Duplex = printerSettings.Duplex.ToString(),
             pageSettings.PaperSize,
             pageSettings.Margins,
+            pageSettings.Landscape,
+            PaperSource = pageSettings.PaperSource?.SourceName,
             AutoResize,
             AutoRotate,
         }));

@@ -1,4 +1,5 @@
-// Stand-in for Aspose.Pdf.Printing: the settings PrintService sets, handed to PdfViewer.PrintDocumentWithSettings.
+// Stand-in for Aspose.Pdf.Printing: the settings PrintService sets, handed to PdfViewer.PrintDocumentWithSettings,
+// and the paper source taken from the printer's (System.Drawing.Printing).
 namespace Aspose.Pdf.Printing;
 
 public class PrinterSettings
@@ -25,6 +26,22 @@ public class PageSettings
     public PaperSize? PaperSize { get; set; }
 
     public Margins? Margins { get; set; }
+
+    public bool Landscape { get; set; }
+
+    public PaperSource? PaperSource { get; set; }
+}
+
+/// <summary>A paper tray, by the name the printer gives it.</summary>
+public class PaperSource
+{
+    public string SourceName { get; set; } = string.Empty;
+}
+
+public static class PaperSourceExtensions
+{
+    public static PaperSource ToAsposePaperSource(this System.Drawing.Printing.PaperSource paperSource) =>
+        new() { SourceName = paperSource.SourceName };
 }
 
 public record PaperSize(string PaperName, int Width, int Height);

@@ -1,15 +1,21 @@
+using System.Net;
 using System.Net.Http.Headers;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Text.Json;
+using BRIRITOR.Eclipse.Shared.Model;
 using BRIRITOR.Eclipse.SmartHub.Common;
 using BRIRITOR.Eclipse.SmartHub.Common.Model;
 using BRIRITOR.Eclipse.SmartHub.Common.Model.ClientService;
 using BRIRITOR.Eclipse.SmartHub.Data.Entities;
 using BRIRITOR.Eclipse.SmartHub.Server;
 using BRIRITOR.Eclipse.SmartHub.Server.Filters;
+using BRIRITOR.Eclipse.SmartHub.Server.Services;
 using BRIRITOR.Eclipse.SmartHub.Server.Workers;
 using BRIRITOR.Eclipse.SmartHub.Service.Services.Interfaces;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Quartz;
 using Xunit;
@@ -121,6 +127,49 @@ public class ServerJobTests(SmartHubFixture fixture)
     }
 
     [Fact]
+    public async Task A_print_job_prints_from_its_tray_in_its_orientation_and_auto_size()
+    {
+        var saved = await ConnectedServerAsync();
+        var printerFolder = Path.Combine(fixture.PrintersRoot, SmartHubFixture.Printer);
+        Directory.CreateDirectory(Path.Combine(printerFolder, "Tray1"));
+        Directory.CreateDirectory(Path.Combine(printerFolder, "Tray2"));
+        var documentId = Guid.NewGuid().ToString("N");
+        fixture.AuraState.Documents[documentId] = await File.ReadAllBytesAsync(Path.Combine(AppContext.BaseDirectory, "sample.pdf"));
+        var job = new ApiClientJob
+        {
+            Id = -1, ClientDeviceName = SmartHubFixture.Printer, DocumentUrl = fixture.AuraUrl + "documents/" + documentId,
+            PaperSourceIndex = 1, Orientation = 2, IsAutoSizePdf = true,
+        };
+
+        await fixture.Scoped(s => s.GetRequiredService<IPrintService>().PrintDocument(job, saved));
+
+        var settingsFile = Directory.GetFiles(printerFolder, "*.json").OrderBy(File.GetLastWriteTimeUtc).Last();
+        using var settings = JsonDocument.Parse(await File.ReadAllTextAsync(settingsFile));
+        Assert.Equal("Tray2", settings.RootElement.GetProperty("PaperSource").GetString());
+        Assert.True(settings.RootElement.GetProperty("Landscape").GetBoolean());
+        Assert.True(settings.RootElement.GetProperty("AutoResize").GetBoolean());
+    }
+
+    [Fact]
+    public async Task A_print_job_whose_access_check_fails_to_connect_is_reported_as_an_error()
+    {
+        await ConnectedServerAsync();
+        var pdf = await File.ReadAllBytesAsync(Path.Combine(AppContext.BaseDirectory, "sample.pdf"));
+        UseUnreachableAuraApi(true);
+        try
+        {
+            var update = await JobUpdateAsync(await SendJobAsync(pdf));
+
+            Assert.Equal("Error", update.GetProperty("Status").GetString());
+            Assert.Contains("Failed to validate Aura Hub access", update.GetProperty("ErrorMessage").GetString());
+        }
+        finally
+        {
+            UseUnreachableAuraApi(false);
+        }
+    }
+
+    [Fact]
     public async Task A_print_job_refused_by_print_queues_is_reported_as_an_error()
     {
         await ConnectedServerAsync();
@@ -168,6 +217,27 @@ public class ServerJobTests(SmartHubFixture fixture)
     }
 
     [Fact]
+    public async Task A_refresh_that_cannot_reconnect_leaves_the_server_to_the_monitoring_loop()
+    {
+        var saved = await ConnectedServerAsync();
+        var worker = fixture.Server.Services.GetRequiredService<HubConnectionWorker>();
+        UseUnreachableAuraApi(true);
+        try
+        {
+            await worker.RefreshConnectionWithNewTokenAsync(saved.Id);
+        }
+        finally
+        {
+            UseUnreachableAuraApi(false);
+        }
+
+        // the loop connects the servers that the worker holds no connection for
+        var connections = (Dictionary<int, HubConnection>)typeof(HubConnectionWorker)
+            .GetField("_connections", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(worker)!;
+        Assert.False(connections.ContainsKey(saved.Id));
+    }
+
+    [Fact]
     public async Task Sync_connects_and_takes_the_company_from_userinfo()
     {
         await using var hub = await fixture.ConnectHubAsync();
@@ -207,7 +277,8 @@ public class ServerJobTests(SmartHubFixture fixture)
             .InvokeMethodAsync(null!, _ => throw new SmartHubException(saved.Id, "Aura refused the call")).AsTask());
 
         Assert.Null(result);
-        Assert.Equal(ConnectionStatus.Failed.ToString(), (await fixture.SavedConnectionAsync()).Status);
+        var failed = await fixture.SavedConnectionAsync();
+        Assert.Equal((ConnectionStatus.Failed.ToString(), "Aura refused the call"), (failed.Status, failed.Message));
     }
 
     /// <summary>Signs in and has the worker connect the saved connection; waits until it is Online.</summary>
@@ -219,6 +290,18 @@ public class ServerJobTests(SmartHubFixture fixture)
         Assert.NotNull(await worker.ConnectToServerAsync(await fixture.SavedConnectionAsync(), CancellationToken.None));
         await SmartHubFixture.WaitUntilAsync(async () => (await fixture.SavedConnectionAsync()).Status == ConnectionStatus.Online.ToString(), "the connection is Online");
         return await fixture.SavedConnectionAsync();
+    }
+
+    /// <summary>Points the worker's Aura API calls (hub and access check) at a loopback port that nothing listens on.</summary>
+    private void UseUnreachableAuraApi(bool use)
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var closedPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        var configuration = fixture.Server.Services.GetRequiredService<IConfiguration>();
+        configuration["AuraApi:UseLocalAuraApi"] = use.ToString();
+        configuration["AuraApi:LocalAuraApiUrl"] = use ? $"http://127.0.0.1:{closedPort}/" : null;
     }
 
     /// <summary>A server connection row as JSON, as the UI sends it to the hub.</summary>

@@ -345,7 +345,7 @@ internal class PrintService : IPrintService
             }
 
             // PdfViewer behaviour settings
-            pdfViewer.AutoResize = false;
+            pdfViewer.AutoResize = isAutoResizePdf ?? false;
             pdfViewer.AutoRotate = orientation == null;
             pdfViewer.PrintPageDialog = false;
 
@@ -369,6 +369,15 @@ internal class PrintService : IPrintService
             psetting.PaperSize = new PaperSize(paperKind, widthMils, heightMils);
             printersetting.DefaultPageSettings.PaperSize = psetting.PaperSize;
             psetting.Margins = new Margins(0, 0, 0, 0);
+
+            // Apply the orientation if requested (1: Portrait, 2: Landscape)
+            if (orientation.HasValue)
+                psetting.Landscape = orientation == 2;
+
+            // Apply the paper source (tray) if requested: its index in the printer's paper sources
+            if (paperSourceIndex.HasValue)
+                psetting.PaperSource = new System.Drawing.Printing.PrinterSettings { PrinterName = printerName }
+                    .PaperSources.Cast<System.Drawing.Printing.PaperSource>().ElementAt(paperSourceIndex.Value).ToAsposePaperSource();
 
             // Apply duplex mode if requested (-1: Default, 1: Simplex, 2: Vertical, 3: Horizontal)
             printersetting.Duplex = (Duplex)(duplexMode ?? (int)Duplex.Default);
@@ -408,6 +417,9 @@ internal class PrintService : IPrintService
 
             var downloadUrl = presignedUrlText.Trim('"');
             var actualFileUri = new Uri(downloadUrl);
+
+            // The presigned URL carries its own authorization: the token goes to the server only
+            httpClient.DefaultRequestHeaders.Authorization = null;
 
             _logger.LogInformation("Downloading file from presigned URL");
 

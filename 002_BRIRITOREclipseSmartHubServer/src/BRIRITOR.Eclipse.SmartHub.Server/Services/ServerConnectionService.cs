@@ -85,6 +85,7 @@ public class ServerConnectionService : IServerConnectionService
                 return Error.NotFound();
             }
 
+            connection.Message = message;
             connection.Status = status.ToString();
 
             await _serverConnectionRepository.AddOrUpdateAsync(connection);

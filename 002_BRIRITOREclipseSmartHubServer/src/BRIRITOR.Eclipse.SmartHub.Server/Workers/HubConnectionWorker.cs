@@ -417,10 +417,19 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
                 return;
             }
 
-            var allowStatus = await EnsureSecurityFeatureAllow(serverConnection);
+            AuthenticationResult allowStatus;
+            try
+            {
+                allowStatus = await EnsureSecurityFeatureAllow(serverConnection);
+            }
+            catch (Exception ex)
+            {
+                Serilog.Log.Error(ex, "HubConnectionWorker.HandleActiveJob: Failed to check access to print queues");
+                allowStatus = AuthenticationResult.Failure(500, "Failed to validate Aura Hub access: " + ex.Message);
+            }
             if (!allowStatus.IsAuthenticated)
             {
-                jobsForThisServer.ForEach(async job =>
+                await Task.WhenAll(jobsForThisServer.Select(async job =>
                 {
                     if (hubConnection.State == HubConnectionState.Connected)
                     {
@@ -433,7 +442,7 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
                     {
                         Serilog.Log.Warning("ReiceveUpdatedPrintJob skipped: connection state is {State}", hubConnection.State);
                     }
-                });
+                }));
 
                 return;
             }
@@ -697,6 +706,7 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
                         Serilog.Log.Information("Stopping existing connection for server ID: {ServerConnectionId}", serverConnectionId);
                         await existingConnection.StopAsync();
                     }
+                    _connections.Remove(serverConnectionId);
 
                     using var scope = _serviceScopeFactory.CreateScope();
                     var serverConnectionService = scope.ServiceProvider.GetRequiredService<IServerConnectionService>();
