@@ -80,6 +80,29 @@ public class LibraryTests(SmartHubFixture fixture)
     }
 
     [Fact]
+    public void FormatStrForSqlIN_quotes_and_escapes_each_value_once()
+    {
+        Assert.Equal("('a','it''s','b''c','d')", ExtensionMethods.FormatStrForSqlIN("'a', 'it''s',b'c,d", true));
+    }
+
+    [Theory]
+    [InlineData("1234567", 0, "123-4567")]
+    [InlineData("09 123 4567", 64, "091234567")]
+    public void ToPhoneNumber_formats_each_digit_once_and_keeps_a_New_Zealand_number(string number, long region, string expected)
+    {
+        Assert.Equal(expected, number.ToPhoneNumber("", region));
+    }
+
+    [Fact]
+    public void CreateJsonError_writes_a_message_with_quotes_and_backslashes_as_valid_json()
+    {
+        var json = ExtensionMethods.CreateJsonError("Path \"C:\\Temp\" not found", "x", ExtensionMethods.JsonDataType.dtString);
+
+        using var error = System.Text.Json.JsonDocument.Parse(json);
+        Assert.Equal("Path \"C:\\Temp\" not found", error.RootElement.GetProperty("ErrorMessage").GetString());
+    }
+
+    [Fact]
     public void Protected_keys_survive_a_second_start_and_AddEncFile_reads_them()
     {
         Host.CreateDefaultBuilder().AppProtectionInitialize();

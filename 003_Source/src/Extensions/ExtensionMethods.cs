@@ -111,6 +111,7 @@ namespace BRIRITOR.Eclipse.Shared.Extensions
                     case 7:
                     case 9:
                     case 10:
+                        result = sNumbers;
                         break;
                     default:
                         result = text;
@@ -125,7 +126,7 @@ namespace BRIRITOR.Eclipse.Shared.Extensions
                         if (sDefAreaCode.Length == 2)
                             result = "(" + sDefAreaCode + ") " + Left(sNumbers, 3) + "-" + Mid(sNumbers, 3, 4);
                         else
-                            result = Left(sNumbers, 3) + "-" + Mid(sNumbers, 2, 4);
+                            result = Left(sNumbers, 3) + "-" + Mid(sNumbers, 3, 4);
                         break;
                     case 8: // 00000000
                         if (sDefAreaCode.Length == 2)
@@ -306,11 +307,13 @@ namespace BRIRITOR.Eclipse.Shared.Extensions
             string sDelimiter = "";
             foreach (string sValue in aStrings)
             {
-                sTemp = sValue;
+                sTemp = sValue.Trim();
                 if (IsNotNullNorEmpty(sTemp))
                 {
+                    // a quoted value is taken as it reads, then every value is quoted and escaped once
                     if ((Left(sTemp, 1) == "'") && (Right(sTemp, 1) == "'") && (sTemp.Length > 1))
-                        sTemp = FormatStrForSQL(sTemp);
+                        sTemp = sTemp.Substring(1, sTemp.Length - 2).Replace("''", "'");
+                    sTemp = FormatStrForSQL(sTemp);
 
                     if (IsNotNullNorEmpty(result))
                     {
@@ -2113,7 +2116,7 @@ namespace BRIRITOR.Eclipse.Shared.Extensions
             switch (iJsonDataType)
             {
                 case JsonDataType.dtString:
-                    return "\"" + sField + "\":\"" + sValue + "\"" + sSeperator;
+                    return "\"" + sField + "\":" + JsonSerializer.Serialize(sValue ?? "") + sSeperator;
                 case JsonDataType.dtBoolean:
                     return "\"" + sField + "\":\"" + ((sValue.ToBool()) ? "true" : "false") + "\"" + sSeperator;
                 case JsonDataType.dtNumeric:
@@ -2202,7 +2205,7 @@ namespace BRIRITOR.Eclipse.Shared.Extensions
                     }
                     else
                     {
-                        sTemp = Left(sTemp, char_loc - 2) + "-" + Environment.NewLine + Left(sTemp, (char_loc - 1));
+                        sTemp = Left(sTemp, char_loc - 2) + "-" + Environment.NewLine + Mid(sTemp, char_loc - 2, sTemp.Length);
                         char_loc = char_loc - 2;
                         last_space = char_loc - 1;
                         start_loc = char_loc;
