@@ -8,6 +8,7 @@ using BRIRITOR.Eclipse.SmartHub.Data.Entities;
 using BRIRITOR.Eclipse.SmartHub.UI;
 using BRIRITOR.Eclipse.SmartHub.UI.Pages;
 using BRIRITOR.Eclipse.SmartHub.UI.Services;
+using BRIRITOR.Eclipse.SmartHub.UI.Shared;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.SignalR.Client;
@@ -114,6 +115,36 @@ public sealed class UiJobTests : BunitContext, IAsyncLifetime
         await ClickAsync(index, "Re-login");
 
         index.WaitForAssertion(() => Assert.StartsWith(_fixture.AuraUrl + "oauth/authorize?", OpenedUrl()), Wait);
+    }
+
+    [Fact]
+    public async Task Edit_Server_saves_the_details_and_authenticates_with_the_server()
+    {
+        await Services.GetRequiredService<SignalRService>().StartAsync();
+        ServerConnectionApiModel? saved = null;
+        var modal = Render<EditServerModal>(parameters => parameters
+            .Add(m => m.server, new ServerConnectionApiModel { ServerUrl = _fixture.AuraUrl, ServerName = "Edited" })
+            .Add(m => m.OnSaveChanges, (ServerConnectionApiModel server) => saved = server));
+
+        await modal.InvokeAsync(() => modal.Find("button[type=submit]").Click());
+        Assert.Equal("Edited", saved?.ServerName);
+
+        await modal.InvokeAsync(() => modal.FindAll("button").Single(b => b.TextContent.Contains("Authenticate")).Click());
+        modal.WaitForAssertion(() => Assert.StartsWith(_fixture.AuraUrl + "oauth/authorize?", Services.GetRequiredService<NavigationManager>().Uri), Wait);
+    }
+
+    [Fact]
+    public async Task Leaving_the_server_list_stops_its_timer_and_keeps_the_UI_connection()
+    {
+        var index = Render<BRIRITOR.Eclipse.SmartHub.UI.Pages.Index>();
+        WaitForHub(index);
+        var timer = (System.Timers.Timer)typeof(BRIRITOR.Eclipse.SmartHub.UI.Pages.Index)
+            .GetField("statusUpdateTimer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(index.Instance)!;
+
+        await DisposeComponentsAsync();
+
+        Assert.False(timer.Enabled);
+        Assert.Equal(HubConnectionState.Connected, Services.GetRequiredService<SignalRService>().HubConnection.State);
     }
 
     [Fact]

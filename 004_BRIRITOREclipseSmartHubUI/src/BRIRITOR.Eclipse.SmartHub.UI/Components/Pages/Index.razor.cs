@@ -19,7 +19,7 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Pages
 {
     [Authorize]
     [Route("/")]
-    public class Index : ComponentBase
+    public class Index : ComponentBase, IAsyncDisposable
     {
         [Inject]
         private AuthenticationStateProvider AuthenticationStateProvider { get; set; }
@@ -43,6 +43,7 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Pages
         private ServerConnectionApiModel? serverToDelete;
         private Dictionary<int, (string Status, DateTime LastUpdate)> serverStatuses = new();
         private System.Timers.Timer? statusUpdateTimer;
+        private readonly List<IDisposable> hubHandlers = new();
         private Dictionary<int, JobInfo> latestJobs = new();
 
         public class JobInfo
@@ -269,7 +270,7 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Pages
                 hubConnection = SignalRService.HubConnection;
                 if (hubConnection != null)
                 {
-                    hubConnection.On<string>("ReceiveUpdatedServerConnection", async (message) =>
+                    hubHandlers.Add(hubConnection.On<string>("ReceiveUpdatedServerConnection", async (message) =>
                     {
                         await InvokeAsync(async () =>
                         {
@@ -290,10 +291,10 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Pages
                             serverDetailsReader = serverDetails.ToList();
                             StateHasChanged();
                         });
-                    });
+                    }));
                     
                     // Subscribe to job updates
-                    hubConnection.On<string>("ReceiveJobUpdate", async (jobUpdateJson) =>
+                    hubHandlers.Add(hubConnection.On<string>("ReceiveJobUpdate", async (jobUpdateJson) =>
                     {
                         await InvokeAsync(() =>
                         {
@@ -317,7 +318,7 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Pages
                             
                             return Task.CompletedTask;
                         });
-                    });
+                    }));
                 }
             }
             catch (Exception ex)
@@ -401,7 +402,8 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Pages
         {
             if (hubConnection is not null)
             {
-                await hubConnection.DisposeAsync();
+                // the connection is the UI's one (SignalRService): release only this page's handlers of it
+                hubHandlers.ForEach(handler => handler.Dispose());
             }
             statusUpdateTimer?.Dispose();
         }

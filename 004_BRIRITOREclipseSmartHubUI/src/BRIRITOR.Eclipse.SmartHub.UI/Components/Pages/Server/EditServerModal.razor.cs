@@ -7,6 +7,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.JSInterop;
+using BRIRITOR.Eclipse.SmartHub.Common.Model;
 using BRIRITOR.Eclipse.SmartHub.Common.Model.ClientService;
 using BRIRITOR.Eclipse.SmartHub.UI.Services;
 
@@ -124,6 +125,12 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Shared
                 form.AddContent(62, "Cancel");
                 form.CloseElement();
                 form.AddMarkupContent(63, "\r\n                            ");
+                form.OpenElement(76, "button");
+                form.AddAttribute(77, "type", "submit");
+                form.AddAttribute(78, "class", "btn btn-primary px-4");
+                form.AddContent(79, "Save");
+                form.CloseElement();
+                form.AddMarkupContent(80, "\r\n                            ");
                 form.OpenElement(64, "button");
                 form.AddAttribute(65, "type", "button");
                 form.AddAttribute(66, "class", "aura-btn px-4");
@@ -176,7 +183,11 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Shared
                 try
                 {
                     isLoading = true;
-                    await SignalRService.HubConnection.InvokeAsync<string>("SignInAsync", server);
+                    var authResponse = await SignalRService.HubConnection.InvokeAsync<EclipseResult<AuthUrlPipe>>("SignInAsync", server, false);
+                    if (authResponse.IsError)
+                        ToastService.ShowError("Sign-in failed. " + authResponse.ErrorMessage);
+                    else
+                        navigation.NavigateTo(authResponse.Value.AuthUrl);
                 }
                 catch (Exception ex)
                 {
