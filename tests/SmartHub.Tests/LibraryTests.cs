@@ -3,7 +3,6 @@ using BRIRITOR.Eclipse.Shared.Extensions;
 using BRIRITOR.Eclipse.SmartHub.Common.Helpers;
 using BRIRITOR.Eclipse.SmartHub.Data.Entities;
 using BRIRITOR.Eclipse.SmartHub.Data.Repositories;
-using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Design;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
