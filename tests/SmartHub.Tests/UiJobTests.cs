@@ -53,20 +53,21 @@ public sealed class UiJobTests : BunitContext, IAsyncLifetime
         JSInterop.Invocations.Where(i => i.Identifier == "openInCurrentTab").Select(i => i.Arguments[0] as string).LastOrDefault();
 
     [Fact]
-    public void Login_sends_nothing_without_a_url_shows_a_bad_url_and_opens_the_authorize_page_of_a_good_one()
+    public async Task Login_sends_nothing_without_a_url_shows_a_bad_url_and_opens_the_authorize_page_of_a_good_one()
     {
         var login = Render<Login>();
         WaitForHub(login);
 
-        login.Find("form").Submit();
+        // the page re-renders when its sign-in check and its handlers end: find and act at once
+        await login.InvokeAsync(() => login.Find("form").Submit());
         Assert.Null(OpenedUrl());
 
-        login.Find("#auraUrl").Change("aura server.example");
-        login.Find("form").Submit();
+        await login.InvokeAsync(() => login.Find("#auraUrl").Change("aura server.example"));
+        await login.InvokeAsync(() => login.Find("form").Submit());
         login.WaitForAssertion(() => Assert.Contains("must be a valid HTTP or HTTPS URL", login.Find(".alert-danger").TextContent), Wait);
 
-        login.Find("#auraUrl").Change(_fixture.AuraUrl);
-        login.Find("form").Submit();
+        await login.InvokeAsync(() => login.Find("#auraUrl").Change(_fixture.AuraUrl));
+        await login.InvokeAsync(() => login.Find("form").Submit());
         login.WaitForAssertion(() => Assert.StartsWith(_fixture.AuraUrl + "oauth/authorize?", OpenedUrl()), Wait);
         var state = System.Web.HttpUtility.ParseQueryString(new Uri(OpenedUrl()!).Query)["state"];
         Assert.Contains(JSInterop.Invocations, i => i.Identifier == "eval" && ((string)i.Arguments[0]!).Contains($"'bz_session=' + \"{state}\""));
