@@ -6,9 +6,9 @@ namespace BRIRITOR.Eclipse.Shared.Attributes
     {
         private readonly bool value;
 
-        public IsNotDisplayedAttribute(bool category)
+        public IsNotDisplayedAttribute(bool isNotDisplayed)
         {
-            value = category;
+            value = isNotDisplayed;
         }
 
         public bool Value => value;

@@ -4,14 +4,14 @@ namespace BRIRITOR.Eclipse.Shared.Attributes
 {
     public class SettingDataType : Attribute
     {
-        private Type bSettingDataType;
+        private Type settingDataType;
         public Type SettingValueDataType()
         {
-            return bSettingDataType;
+            return settingDataType;
         }
         public SettingDataType(Type type)
         {
-            this.bSettingDataType = type;
+            this.settingDataType = type;
         }
     }
 }

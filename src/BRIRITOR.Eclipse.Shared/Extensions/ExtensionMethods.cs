@@ -1424,8 +1424,8 @@ namespace BRIRITOR.Eclipse.Shared.Extensions
         public static DateTime ToStartOfWeek(this DateTime dt, DayOfWeek startOfWeek)
         {
             int diff = (7 + (dt.DayOfWeek - startOfWeek)) % 7;
-            DateTime dtdtDate = dt.AddDays(-1 * diff).Date;
-            return new DateTime(dtdtDate.Year, dtdtDate.Month, dtdtDate.Day, 0, 0, 0);
+            DateTime startDate = dt.AddDays(-1 * diff).Date;
+            return new DateTime(startDate.Year, startDate.Month, startDate.Day, 0, 0, 0);
         }
 
         public static DateTime? ToStartOfDay(this DateTime? StartOfDate)

@@ -121,9 +121,9 @@ public static class AppProtection
 
     public static string GetEclipseSmartHubEncFile()
     {
-        var RegistryPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "EclipseSmartHub");
-        Directory.CreateDirectory(RegistryPath);
-        return Path.Combine(RegistryPath, "EclipseSmartHub.enc");
+        var appDataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "EclipseSmartHub");
+        Directory.CreateDirectory(appDataFolder);
+        return Path.Combine(appDataFolder, "EclipseSmartHub.enc");
     }
 
     private static void CreateSmartHubEncFile(string destPath)

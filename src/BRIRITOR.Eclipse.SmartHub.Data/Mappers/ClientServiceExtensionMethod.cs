@@ -15,12 +15,12 @@ namespace BRIRITOR.Eclipse.SmartHub.Data.Mappers
         /// <summary>
         /// Converts a collection of Server Connection entities to their corresponding <see cref="ServerConnectionApiModel"/> representations.
         /// </summary>
-        /// <param name="serverConneciton">A task that represents the asynchronous operation. The task result contains an enumerable
+        /// <param name="serverConnections">A task that represents the asynchronous operation. The task result contains an enumerable
         /// collection of <see cref="ServerConnection"/> entities.</param>
         /// <returns>A task that represents the asynchronous operation. The task result contains an enumerable collection of <see
         /// cref="ServerConnectionApiModel"/> objects mapped from the provided server connection entities.</returns>
-        public static async Task<IEnumerable<ServerConnectionApiModel>> ToApiModel(this Task<IEnumerable<ServerConnection>> serverConneciton)
-         => (await serverConneciton).Select(sd => new ServerConnectionApiModel
+        public static async Task<IEnumerable<ServerConnectionApiModel>> ToApiModel(this Task<IEnumerable<ServerConnection>> serverConnections)
+         => (await serverConnections).Select(sd => new ServerConnectionApiModel
          {
              Id = sd.Id,
              ServerName = sd.ServerName ?? string.Empty,

@@ -11,7 +11,7 @@ public interface IServerConnectionService
 {
     Task<IEnumerable<ServerConnection>> GetAllConnectionsAsync();
     Task<ServerConnection> UpdateConnection(ServerConnectionApiModel apiModel);
-    Task BroadcastUpdatedServerConneciton(string connection);
+    Task BroadcastUpdatedServerConnection(string connection);
     Task BroadcastJobUpdate(string jobUpdate);
 
     Task<ErrorOr<Success>> UpdateConnection(int id, string message, ConnectionStatus status);

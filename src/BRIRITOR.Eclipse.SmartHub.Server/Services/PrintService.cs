@@ -213,7 +213,7 @@ internal class PrintService : IPrintService
                 throw new InvalidOperationException($"Cannot print to PDF/virtual printer '{printerName}'!");
 
             // Print using Aspose.PDF
-            await PrintWithApose(filePath, printerName, 1, printJob.PaperSourceIndex, printJob.Duplex,
+            await PrintWithAspose(filePath, printerName, 1, printJob.PaperSourceIndex, printJob.Duplex,
                 printJob.IsAutoSizePdf, printJob.PaperWidth, printJob.PaperHeight, printJob.PaperKindRaw,
                 printJob.Orientation, cancellationToken);
 
@@ -300,7 +300,7 @@ internal class PrintService : IPrintService
     /// <summary>
     /// Prints a document using Aspose.PDF library
     /// </summary>
-    public async Task PrintWithApose(
+    public async Task PrintWithAspose(
         string path,
         string printerName,
         int copies,

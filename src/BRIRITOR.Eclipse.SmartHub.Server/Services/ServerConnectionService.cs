@@ -99,7 +99,7 @@ public class ServerConnectionService : IServerConnectionService
         }
     }
 
-    public async Task BroadcastUpdatedServerConneciton(string connection)
+    public async Task BroadcastUpdatedServerConnection(string connection)
     {
         try
         {
@@ -107,7 +107,7 @@ public class ServerConnectionService : IServerConnectionService
         }
         catch (Exception e)
         {
-            Log.Error(e, "ServerConnectionService.BroadcastUpdatedServerConneciton: Exception occurred");
+            Log.Error(e, "ServerConnectionService.BroadcastUpdatedServerConnection: Exception occurred");
             throw;
         }
     }

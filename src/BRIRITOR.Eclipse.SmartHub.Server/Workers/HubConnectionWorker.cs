@@ -32,7 +32,7 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
 {
     public class HubConnectionWorker : BackgroundService
     {
-        private const int RETRY_ATTEMPS = 5;
+        private const int RETRY_ATTEMPTS = 5;
         private const int RETRY_INTERVAL = 3;
         private readonly IServiceScopeFactory _serviceScopeFactory;
         private readonly IConfiguration _configuration;
@@ -155,7 +155,7 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
 
                 Serilog.Log.Information("=== HubConnectionWorker.ConnectToServerAsync: Creating hub connection for server ID: {ServerId} ===", connection.Id);
 
-                // Attenpt to connect and register listeners with retry
+                // Attempt to connect and register listeners with retry
                 var (hubConnection, retryCount) = await RetryConnectionAsync(async () =>
                 {
                     var conn = await CreateHubConnectionAsync(connection, stoppingToken);
@@ -170,7 +170,7 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
 
                     conn.On<string>("RecieveConnectionInfo", (message) =>
                     {
-                        HandleServerConnecitonMessage(conn, message, connection);
+                        HandleServerConnectionMessage(conn, message, connection);
                     });
 
                     Serilog.Log.Information("=== HubConnectionWorker.ConnectToServerAsync: Starting hub connection ===");
@@ -222,11 +222,11 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
             Serilog.Log.Information("=== HubConnectionWorker.RetryConnectionAsync: Starting retry logic ===");
 
             int retryCount = 0;
-            while (!stoppingToken.IsCancellationRequested && retryCount < RETRY_ATTEMPS)
+            while (!stoppingToken.IsCancellationRequested && retryCount < RETRY_ATTEMPTS)
             {
                 try
                 {
-                    Serilog.Log.Information("=== HubConnectionWorker.RetryConnectionAsync: Attempting connection (attempt {RetryCount} of {MaxRetryAttempts}) ===", retryCount + 1, RETRY_ATTEMPS);
+                    Serilog.Log.Information("=== HubConnectionWorker.RetryConnectionAsync: Attempting connection (attempt {RetryCount} of {MaxRetryAttempts}) ===", retryCount + 1, RETRY_ATTEMPTS);
 
                     var connection = await connectionFunction();
 
@@ -240,9 +240,9 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
                 catch (Exception ex)
                 {
                     retryCount++;
-                    if (retryCount >= RETRY_ATTEMPS)
+                    if (retryCount >= RETRY_ATTEMPTS)
                     {
-                        Serilog.Log.Error(ex, "HubConnectionWorker.RetryConnectionAsync: Failed to connect after {MaxRetryAttempts} attempts, error: {ex}", RETRY_ATTEMPS, ex);
+                        Serilog.Log.Error(ex, "HubConnectionWorker.RetryConnectionAsync: Failed to connect after {MaxRetryAttempts} attempts, error: {ex}", RETRY_ATTEMPTS, ex);
                         return (null, retryCount);
                     }
 
@@ -328,12 +328,12 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
         private async Task UpdateConnectionStatus(ServerConnection connection, ServerConnectionApiModel connectionApiModel, string status, string message)
         {
             using var scope = _serviceScopeFactory.CreateScope();
-            var serviceConnection = scope.ServiceProvider.GetRequiredService<IServerConnectionService>();
+            var serverConnectionService = scope.ServiceProvider.GetRequiredService<IServerConnectionService>();
             connectionApiModel.Status = status;
             connectionApiModel.Message = message?.Replace("unexpected error", "error");
-            var serverConnection = await serviceConnection.UpdateConnection(connectionApiModel);
+            var serverConnection = await serverConnectionService.UpdateConnection(connectionApiModel);
 
-            await serviceConnection.BroadcastUpdatedServerConneciton(JsonSerializer.Serialize(serverConnection.ToApiModel()));
+            await serverConnectionService.BroadcastUpdatedServerConnection(JsonSerializer.Serialize(serverConnection.ToApiModel()));
         }
 
         private async Task BroadcastPrinterDetail(HubConnection hubConnection, ServerConnection connection)
@@ -485,17 +485,17 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
             var httpRequest = new HttpRequestMessage(HttpMethod.Get, "api/PrintQueues");
             httpRequest.Headers.Authorization = new AuthenticationHeaderValue("Bearer", jwtToken);
 
-            var hubsReponse = await hubsHttpClient.SendAsync(httpRequest);
-            if (!hubsReponse.IsSuccessStatusCode)
+            var hubsResponse = await hubsHttpClient.SendAsync(httpRequest);
+            if (!hubsResponse.IsSuccessStatusCode)
             {
-                var errorContent = await hubsReponse.Content.ReadAsStringAsync();
-                if (hubsReponse.StatusCode == System.Net.HttpStatusCode.Forbidden)
+                var errorContent = await hubsResponse.Content.ReadAsStringAsync();
+                if (hubsResponse.StatusCode == System.Net.HttpStatusCode.Forbidden)
                 {
                     return AuthenticationResult.Failure(403, "You do not have access to EshHubFeaturePrinting.READ feature. Please contact your system administrator.");
                 }
 
-                Serilog.Log.Error("Failed to send request to Hubs AuraAPI Endpoint: {Message}", errorContent, hubsReponse.StatusCode, httpRequest.RequestUri);
-                return AuthenticationResult.Failure((int)hubsReponse.StatusCode, string.IsNullOrWhiteSpace(errorContent) ? "Failed to validate Aura Hub access" : errorContent);
+                Serilog.Log.Error("Failed to send request to Hubs AuraAPI Endpoint: {Message}", errorContent, hubsResponse.StatusCode, httpRequest.RequestUri);
+                return AuthenticationResult.Failure((int)hubsResponse.StatusCode, string.IsNullOrWhiteSpace(errorContent) ? "Failed to validate Aura Hub access" : errorContent);
             }
 
             return AuthenticationResult.Success();
@@ -630,11 +630,11 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
             }
         }
 
-        private async Task HandleServerConnecitonMessage(HubConnection hubConnection, string? message, ServerConnection serverConnection)
+        private async Task HandleServerConnectionMessage(HubConnection hubConnection, string? message, ServerConnection serverConnection)
         {
-            Serilog.Log.Information("=== HubConnectionWorker.HandleServerConnecitonMessage: Processing server connection message ===");
+            Serilog.Log.Information("=== HubConnectionWorker.HandleServerConnectionMessage: Processing server connection message ===");
             using var scope = _serviceScopeFactory.CreateScope();
-            var serviceConnection = scope.ServiceProvider.GetRequiredService<IServerConnectionService>();
+            var serverConnectionService = scope.ServiceProvider.GetRequiredService<IServerConnectionService>();
             var serverConnectionApiModel = serverConnection.ToApiModel();
 
             // Check if this is an error response (null value or ErrorResponse type)
@@ -643,24 +643,24 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
                 var errorResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<BRIRITOR.Eclipse.Shared.Exceptions.ErrorResponse>(message);
                 if (errorResponse != null && errorResponse.Total > 0)
                 {
-                    Serilog.Log.Information("=== HubConnectionWorker.HandleServerConnecitonMessage: Error message when creating server connection: {ErrorMessage} ===", message);
+                    Serilog.Log.Information("=== HubConnectionWorker.HandleServerConnectionMessage: Error message when creating server connection: {ErrorMessage} ===", message);
 
                     serverConnectionApiModel.Status = ConnectionStatus.Offline.ToString();
                     serverConnectionApiModel.Message = errorResponse?.Errors?.FirstOrDefault()?.MessageTitle;
-                    var updatedServerConnection = await serviceConnection.UpdateConnection(serverConnectionApiModel);
+                    var updatedServerConnection = await serverConnectionService.UpdateConnection(serverConnectionApiModel);
 
-                    await serviceConnection.BroadcastUpdatedServerConneciton(JsonSerializer.Serialize(updatedServerConnection.ToApiModel()));
+                    await serverConnectionService.BroadcastUpdatedServerConnection(JsonSerializer.Serialize(updatedServerConnection.ToApiModel()));
                     return;
                 }
             }
 
-            Serilog.Log.Information("=== HubConnectionWorker.HandleServerConnecitonMessage: Server connection successful, setting status to Online ===");
+            Serilog.Log.Information("=== HubConnectionWorker.HandleServerConnectionMessage: Server connection successful, setting status to Online ===");
 
             serverConnectionApiModel.Status = ConnectionStatus.Online.ToString();
             serverConnectionApiModel.Message = null;
-            var updatedConnection = await serviceConnection.UpdateConnection(serverConnectionApiModel);
+            var updatedConnection = await serverConnectionService.UpdateConnection(serverConnectionApiModel);
 
-            await serviceConnection.BroadcastUpdatedServerConneciton(JsonSerializer.Serialize(updatedConnection.ToApiModel()));
+            await serverConnectionService.BroadcastUpdatedServerConnection(JsonSerializer.Serialize(updatedConnection.ToApiModel()));
         }
 
         public async Task<bool> DeleteServerConnection(string message)
@@ -724,7 +724,7 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
 
                         newConnection.On<string>("RecieveConnectionInfo", (message) =>
                         {
-                            HandleServerConnecitonMessage(newConnection, message, serverConnection);
+                            HandleServerConnectionMessage(newConnection, message, serverConnection);
                         });
 
                         await newConnection.StartAsync(CancellationToken.None);

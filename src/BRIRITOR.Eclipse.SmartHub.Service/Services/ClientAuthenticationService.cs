@@ -333,14 +333,14 @@ namespace BRIRITOR.Eclipse.SmartHub.Service.Services
                     var httpRequest = new HttpRequestMessage(HttpMethod.Get, "api/hubs");
                     httpRequest.Headers.Authorization = new AuthenticationHeaderValue("Bearer", tokenResponse.AccessToken);
 
-                    var hubsReponse = await auraApiClient.SendAsync(httpRequest);
+                    var hubsResponse = await auraApiClient.SendAsync(httpRequest);
 
-                    if (!hubsReponse.IsSuccessStatusCode)
+                    if (!hubsResponse.IsSuccessStatusCode)
                     {
-                        var errorContent = await hubsReponse.Content.ReadAsStringAsync();
+                        var errorContent = await hubsResponse.Content.ReadAsStringAsync();
 
                         // Check if it's a 403 Forbidden (Permission denied) error
-                        if (hubsReponse.StatusCode == System.Net.HttpStatusCode.Forbidden)
+                        if (hubsResponse.StatusCode == System.Net.HttpStatusCode.Forbidden)
                         {
                             var permissionError = string.IsNullOrWhiteSpace(errorContent)
                                 ? "Permission error: Missing or insufficient permissions to access Aura Hub."
@@ -350,9 +350,9 @@ namespace BRIRITOR.Eclipse.SmartHub.Service.Services
                         }
 
                         Log.Error("Failed to send request to Hubs AuraAPI Endpoint: {Message}",
-                            errorContent, hubsReponse.StatusCode, httpRequest.RequestUri);
+                            errorContent, hubsResponse.StatusCode, httpRequest.RequestUri);
 
-                        return AuthenticationResult.Failure((int)hubsReponse.StatusCode,
+                        return AuthenticationResult.Failure((int)hubsResponse.StatusCode,
                             string.IsNullOrWhiteSpace(errorContent) ? "Failed to validate Aura Hub access" : errorContent);
                     }
                     return AuthenticationResult.Success();

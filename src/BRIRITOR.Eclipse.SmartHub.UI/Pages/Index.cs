@@ -510,10 +510,10 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Pages
             Navigation.NavigateTo("/server-entry");
         }
 
-        string ConvertToLocalTime(DateTime? dateStr)
+        string ConvertToLocalTime(DateTime? dateTime)
         {
-            if (!dateStr.HasValue) return "Unknown";
-            DateTime utcTime = dateStr.Value;
+            if (!dateTime.HasValue) return "Unknown";
+            DateTime utcTime = dateTime.Value;
             return TimeZone.CurrentTimeZone.ToLocalTime(utcTime).ToString("dd/MM/yy hh:mm:ss tt");
         }
 

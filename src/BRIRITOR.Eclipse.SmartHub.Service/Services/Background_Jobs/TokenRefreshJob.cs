@@ -19,8 +19,8 @@ public class TokenRefreshJob : IJob
     {
         int tokenId = context.JobDetail.JobDataMap.GetInt("TokenId");
         using var scope = _serviceProvider.CreateScope();
-        var scopedProcessingService = scope.ServiceProvider.GetRequiredService<ITokenSchedulerService>();
-        await scopedProcessingService.RefreshTokenAsync(tokenId);
+        var tokenSchedulerService = scope.ServiceProvider.GetRequiredService<ITokenSchedulerService>();
+        await tokenSchedulerService.RefreshTokenAsync(tokenId);
         _logger.LogInformation("Token {tokenId} refreshed and new job will be scheduled.", tokenId);
     }
 }
