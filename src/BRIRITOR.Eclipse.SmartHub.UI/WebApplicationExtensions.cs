@@ -53,7 +53,7 @@ public static class WebApplicationExtensions
       webHost.ConfigureKestrel(opts =>
       {
          if (OperatingSystem.IsWindows())
-            opts.ListenNamedPipe("COM.Eclipse.PrintServer-2d1c40b5-b4d5-4b1d-a5d4-10ee2d1d892a");
+            opts.ListenNamedPipe(ClientOAuthConstant.NAMED_PIPE_NAME);
          else
          {
             // Named pipes in Kestrel exist only on Windows: serve the pipe name as the Unix socket NamedPipeClientStream dials

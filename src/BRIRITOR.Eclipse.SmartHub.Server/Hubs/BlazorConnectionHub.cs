@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Configuration;
 using BRIRITOR.Eclipse.SmartHub.Common;
+using BRIRITOR.Eclipse.SmartHub.Common.Constant;
 using BRIRITOR.Eclipse.SmartHub.Common.Model;
 using BRIRITOR.Eclipse.SmartHub.Common.Model.ClientService;
 using BRIRITOR.Eclipse.SmartHub.Data.Entities;
@@ -102,7 +103,7 @@ public class BlazorConnectionHub : Hub
         {
             var client = _httpClientFactory.CreateClient("OAuth");
             client.BaseAddress = new Uri(serverUrl);
-            var request = new HttpRequestMessage(HttpMethod.Get, "v2/Api/userinfo");
+            var request = new HttpRequestMessage(HttpMethod.Get, EclipseApiUrl.UserInfoUrl);
             request.Headers.Add("Authorization", "Bearer " + token);
             var response = await client.SendAsync(request);
 

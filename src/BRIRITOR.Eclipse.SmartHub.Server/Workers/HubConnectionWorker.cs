@@ -27,6 +27,7 @@ using Microsoft.AspNetCore.Http.Connections.Client;
 using Microsoft.AspNetCore.Http.Connections;
 using BRIRITOR.Eclipse.Shared.Model;
 using BRIRITOR.Eclipse.SmartHub.Common;
+using BRIRITOR.Eclipse.SmartHub.Common.Constant;
 
 namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
 {
@@ -482,7 +483,7 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
             hubsHttpClient.BaseAddress = new Uri(baseAddress);
 
             // Use relative path for request URI
-            var httpRequest = new HttpRequestMessage(HttpMethod.Get, "api/PrintQueues");
+            var httpRequest = new HttpRequestMessage(HttpMethod.Get, EclipseApiUrl.PrintQueueUrl);
             httpRequest.Headers.Authorization = new AuthenticationHeaderValue("Bearer", jwtToken);
 
             var hubsResponse = await hubsHttpClient.SendAsync(httpRequest);

@@ -18,6 +18,7 @@ using System.Web;
 using Serilog;
 using BRIRITOR.Eclipse.Shared.Extensions;
 using BRIRITOR.Eclipse.SmartHub.Common;
+using BRIRITOR.Eclipse.SmartHub.Common.Constant;
 using BRIRITOR.Eclipse.SmartHub.Common.Helpers;
 using BRIRITOR.Eclipse.SmartHub.Common.Model;
 using BRIRITOR.Eclipse.SmartHub.Common.Model.ClientService;
@@ -141,7 +142,7 @@ namespace BRIRITOR.Eclipse.SmartHub.Service.Services
             var partialUrl =
                 $"client_id={HttpUtility.UrlEncode(ClientId)}&"
                 + $"response_type=code&"
-                + $"redirect_uri={HttpUtility.UrlEncode("eclipsesmarthub://oauth_callback")}&"
+                + $"redirect_uri={HttpUtility.UrlEncode(EclipseApiUrl.RedirectUri)}&"
                 + $"code_challenge={HttpUtility.UrlEncode(codeChallenge)}&"
                 + $"code_challenge_method=S256&"
                 + $"scope={Scope}&"
@@ -257,7 +258,7 @@ namespace BRIRITOR.Eclipse.SmartHub.Service.Services
                 var httpClient = CreateAuthHttpClient(serverUrl, _httpClientFactory);
                 var tokenRequest = new HttpRequestMessage(
                     HttpMethod.Post,
-                    "oauth/api/Token"
+                    EclipseApiUrl.TokenUrl
                 );
 
                 var requestBody = new
@@ -330,7 +331,7 @@ namespace BRIRITOR.Eclipse.SmartHub.Service.Services
                     var auraBaseUrl = auraApiUrl.TrimEnd('/') + "/";
                     auraApiClient.BaseAddress = new Uri(auraBaseUrl);
 
-                    var httpRequest = new HttpRequestMessage(HttpMethod.Get, "api/hubs");
+                    var httpRequest = new HttpRequestMessage(HttpMethod.Get, EclipseApiUrl.HubUrl);
                     httpRequest.Headers.Authorization = new AuthenticationHeaderValue("Bearer", tokenResponse.AccessToken);
 
                     var hubsResponse = await auraApiClient.SendAsync(httpRequest);

@@ -5,6 +5,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Quartz;
 using System.Net;
 using System.Text.Json;
+using BRIRITOR.Eclipse.SmartHub.Common.Constant;
 using BRIRITOR.Eclipse.SmartHub.Service.DTOs;
 using BRIRITOR.Eclipse.SmartHub.Service.Services.Background_Jobs;
 using BRIRITOR.Eclipse.SmartHub.Service.Services.Interfaces;
@@ -107,7 +108,7 @@ public class TokenSchedulerService : ITokenSchedulerService
                 grant_type = "refresh_token",
                 refresh_token = authToken.RefreshToken
             }), System.Text.Encoding.UTF8, "application/json");
-            var response = await httpClient.PostAsync("oauth/api/Token", requestBody);
+            var response = await httpClient.PostAsync(EclipseApiUrl.TokenUrl, requestBody);
             if (response.StatusCode != HttpStatusCode.OK)
             {
                 _logger.LogError("Token refresh failed with status code: {StatusCode}", response.StatusCode);
