@@ -1101,10 +1101,7 @@ namespace BRIRITOR.Eclipse.Shared.Extensions
 
         public static decimal ToCurrencey(this string number, int decimals = 2)
         {
-           decimal result = 0;
-           result = number.ToDecimal().ToCurrencey(0, decimals);
-
-           return result;
+           return number.ToDecimal().ToCurrencey(0, decimals);
         }
 
         public static string GetEnumAsString(this Enum e)
@@ -1140,8 +1137,7 @@ namespace BRIRITOR.Eclipse.Shared.Extensions
 
         public static string ToBase64String(this byte[] byteArray)
         {
-            var toByteArray = Convert.ToBase64String(byteArray);
-            return toByteArray;
+            return Convert.ToBase64String(byteArray);
         }
 
         public static string ToRowVersionString(this byte[] tstamp)

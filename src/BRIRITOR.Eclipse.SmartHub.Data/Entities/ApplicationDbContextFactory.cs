@@ -32,13 +32,11 @@ namespace BRIRITOR.Eclipse.SmartHub.Data.Entities
             var programDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
             var appDataFolder = Path.Combine(programDataFolder, "EclipseSmartHub");
             var dbFilePath = Path.Combine(appDataFolder, "EclipseClientServiceDb.db");
-            var directoryPath = appDataFolder;
-
             // Ensure directory exists
-            if (!Directory.Exists(directoryPath))
+            if (!Directory.Exists(appDataFolder))
             {
-                Directory.CreateDirectory(directoryPath);
-                Log.Information("Created database directory: {DirectoryPath}", directoryPath);
+                Directory.CreateDirectory(appDataFolder);
+                Log.Information("Created database directory: {DirectoryPath}", appDataFolder);
             }
 
             Log.Information("Database path: {DatabasePath}", dbFilePath);

@@ -28,11 +28,9 @@ namespace BRIRITOR.Eclipse.SmartHub.Data.Entities
         {
             get
             {
-                string url;
-                url = !_serverUrl.EndsWith("/") 
+                return !_serverUrl.EndsWith("/") 
                     ? $"{_serverUrl}/" 
                     : _serverUrl;
-                return url;
             }
             set => _serverUrl = value ?? string.Empty;
         }

@@ -24,8 +24,7 @@ public class ServerConnectionService : IServerConnectionService
 
     public async Task<IEnumerable<ServerConnection>> GetAllConnectionsAsync()
     {
-        var serverConnections = await _serverConnectionRepository.GetAllAsync();
-        return serverConnections;
+        return await _serverConnectionRepository.GetAllAsync();
     }
 
     public async Task<ServerConnection> UpdateConnection(ServerConnectionApiModel apiModel)

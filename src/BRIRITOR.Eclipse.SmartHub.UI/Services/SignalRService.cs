@@ -66,8 +66,7 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Services
             await EnsureConnectionStarted();
             try
             {
-                var result = await this.HubConnection.InvokeAsync<AuthenticationResult>("IsServerAuthenticated", authState);
-                return result;
+                return await this.HubConnection.InvokeAsync<AuthenticationResult>("IsServerAuthenticated", authState);
             }
             catch (Exception ex)
             {
@@ -81,8 +80,7 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Services
             await EnsureConnectionStarted();
             try
             {
-                var result = await this.HubConnection.InvokeAsync<bool>("Logout", authState);
-                return result;
+                return await this.HubConnection.InvokeAsync<bool>("Logout", authState);
             }
             catch (Exception ex)
             {
