@@ -350,7 +350,7 @@ internal class PrintService : IPrintService
             pdfViewer.PrintPageDialog = false;
 
             // Printer settings
-            var printersetting = new PrinterSettings
+            var printerSettings = new PrinterSettings
             {
                 PrinterName = printerName,
                 PrintToFile = false,
@@ -361,26 +361,26 @@ internal class PrintService : IPrintService
             };
 
             //PageSettings
-            var psetting = new PageSettings();
+            var pageSettings = new PageSettings();
             string paperKind = paperKindRaw.HasValue ? "Custom" : "A4";
             int widthMils = paperWidth ?? 827;   // 100th of an inch
             int heightMils = paperHeight ?? 1169; // 100th of an inch
 
-            psetting.PaperSize = new PaperSize(paperKind, widthMils, heightMils);
-            printersetting.DefaultPageSettings.PaperSize = psetting.PaperSize;
-            psetting.Margins = new Margins(0, 0, 0, 0);
+            pageSettings.PaperSize = new PaperSize(paperKind, widthMils, heightMils);
+            printerSettings.DefaultPageSettings.PaperSize = pageSettings.PaperSize;
+            pageSettings.Margins = new Margins(0, 0, 0, 0);
 
             // Apply the orientation if requested (1: Portrait, 2: Landscape)
             if (orientation.HasValue)
-                psetting.Landscape = orientation == 2;
+                pageSettings.Landscape = orientation == 2;
 
             // Apply the paper source (tray) if requested: its index in the printer's paper sources
             if (paperSourceIndex.HasValue)
-                psetting.PaperSource = new System.Drawing.Printing.PrinterSettings { PrinterName = printerName }
+                pageSettings.PaperSource = new System.Drawing.Printing.PrinterSettings { PrinterName = printerName }
                     .PaperSources.Cast<System.Drawing.Printing.PaperSource>().ElementAt(paperSourceIndex.Value).ToAsposePaperSource();
 
             // Apply duplex mode if requested (-1: Default, 1: Simplex, 2: Vertical, 3: Horizontal)
-            printersetting.Duplex = (Duplex)(duplexMode ?? (int)Duplex.Default);
+            printerSettings.Duplex = (Duplex)(duplexMode ?? (int)Duplex.Default);
 
             _logger.LogInformation(
                 "Printing to {PrinterName}, Pages: {PageCount}, Copies: {Copies}",
@@ -388,7 +388,7 @@ internal class PrintService : IPrintService
             cancellationToken.ThrowIfCancellationRequested();
 
             // Perform printing
-            pdfViewer.PrintDocumentWithSettings(psetting, printersetting);
+            pdfViewer.PrintDocumentWithSettings(pageSettings, printerSettings);
 
             pdfViewer.Close();
         }, cancellationToken);
