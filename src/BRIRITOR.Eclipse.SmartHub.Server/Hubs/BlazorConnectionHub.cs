@@ -34,10 +34,9 @@ public class BlazorConnectionHub : Hub
     private readonly IClientAuthenticationService _clientAuthenticationService;
     private readonly IMemoryCache _cache;
     private readonly IConfiguration _configuration;
-    private readonly IMemoryCache _memoryCache;
     private readonly IHttpClientFactory _httpClientFactory;
 
-    public BlazorConnectionHub(HubConnectionWorker hubConnectionWorker, IServerConnectionService serverConnectionService, IClientAuthenticationService clientAuthenticationService, IMemoryCache cache, ITokenSchedulerService tokenSchedulerService, IConfiguration configuration, IMemoryCache memoryCache, IHttpClientFactory httpClientFactory)
+    public BlazorConnectionHub(HubConnectionWorker hubConnectionWorker, IServerConnectionService serverConnectionService, IClientAuthenticationService clientAuthenticationService, IMemoryCache cache, ITokenSchedulerService tokenSchedulerService, IConfiguration configuration, IHttpClientFactory httpClientFactory)
     {
         _hubConnectionWorker = hubConnectionWorker;
         _serverConnectionService = serverConnectionService;
@@ -45,7 +44,6 @@ public class BlazorConnectionHub : Hub
         _cache = cache;
         _tokenSchedulerService = tokenSchedulerService;
         _configuration = configuration;
-        _memoryCache = memoryCache;
         _httpClientFactory = httpClientFactory;
     }
 
@@ -70,7 +68,7 @@ public class BlazorConnectionHub : Hub
                 {
                     connectionModel.Status = ConnectionStatus.Connected.ToString();
                 }
-                if (_memoryCache.TryGetValue(connectionModel.Id, out string accessToken))
+                if (_cache.TryGetValue(connectionModel.Id, out string accessToken))
                 {
                     var userInfoResult = await GetUserInfo(accessToken, connectionModel.ServerUrl);
 
