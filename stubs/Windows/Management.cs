@@ -41,10 +41,12 @@ public class ManagementObjectSearcher : IDisposable
     public void Dispose() { }
 }
 
-public class ManagementObjectCollection(List<ManagementObject> objects) : IEnumerable<ManagementObject>
+public class ManagementObjectCollection(List<ManagementObject> objects) : IEnumerable<ManagementObject>, IDisposable
 {
     public IEnumerator<ManagementObject> GetEnumerator() => objects.GetEnumerator();
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+    public void Dispose() { }
 }
 
 public class ManagementObject(Dictionary<string, object?> properties)

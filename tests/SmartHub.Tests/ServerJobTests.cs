@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Http.Headers;
 using System.Net.Sockets;
@@ -232,7 +233,7 @@ public class ServerJobTests(SmartHubFixture fixture)
         }
 
         // the loop connects the servers that the worker holds no connection for
-        var connections = (Dictionary<int, HubConnection>)typeof(HubConnectionWorker)
+        var connections = (ConcurrentDictionary<int, HubConnection>)typeof(HubConnectionWorker)
             .GetField("_connections", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(worker)!;
         Assert.False(connections.ContainsKey(saved.Id));
     }

@@ -101,9 +101,9 @@ public class BlazorConnectionHub : Hub
         {
             var client = _httpClientFactory.CreateClient("OAuth");
             client.BaseAddress = new Uri(serverUrl);
-            var request = new HttpRequestMessage(HttpMethod.Get, EclipseApiUrl.UserInfoUrl);
+            using var request = new HttpRequestMessage(HttpMethod.Get, EclipseApiUrl.UserInfoUrl);
             request.Headers.Add("Authorization", "Bearer " + token);
-            var response = await client.SendAsync(request);
+            using var response = await client.SendAsync(request);
 
             if (!response.IsSuccessStatusCode)
             {

@@ -94,8 +94,8 @@ internal class PrintService : IPrintService
     /// </summary>
     public List<ApiClientDeviceDetail> GetPrinterDetailList()
     {
-        var printerSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_Printer");
-        var printerManagementObjects = printerSearcher.Get();
+        using var printerSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_Printer");
+        using var printerManagementObjects = printerSearcher.Get();
 
         var printerDetails = new List<ApiClientDeviceDetail>();
 
@@ -223,6 +223,8 @@ internal class PrintService : IPrintService
         catch (Exception ex)
         {
             _logger.LogError(ex, "PrintService.PrintDocument: Exception occurredd");
+            if (File.Exists(filePath))
+                File.Delete(filePath);
             throw;
         }
     }

@@ -12,6 +12,7 @@ using System.Net.Http.Headers;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Text.Json;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -39,7 +40,7 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
         private readonly IConfiguration _configuration;
         private readonly IMemoryCache _memoryCache;
         private readonly IHttpClientFactory _httpClientFactory;
-        private readonly Dictionary<int, HubConnection> _connections = new();
+        private readonly ConcurrentDictionary<int, HubConnection> _connections = new();
         private readonly SemaphoreSlim _printJobSemaphore = new(3, 3);
 
         public HubConnectionWorker(
@@ -88,16 +89,16 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
 
         public override async Task StopAsync(CancellationToken stoppingToken)
         {
-            try
+            foreach (var connection in _connections.Values)
             {
-                foreach (var connection in _connections.Values)
+                try
                 {
                     await connection.StopAsync(stoppingToken);
                 }
-            }
-            catch (Exception ex)
-            {
-                Serilog.Log.Error(ex, "HubConnectionWorker.StopAsync: Error stopping connections");
+                catch (Exception ex)
+                {
+                    Serilog.Log.Error(ex, "HubConnectionWorker.StopAsync: Error stopping connections");
+                }
             }
             await base.StopAsync(stoppingToken);
         }
@@ -130,7 +131,8 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
                 try
                 {
                     await _connections[removedConnection].StopAsync(stoppingToken);
-                    _connections.Remove(removedConnection);
+                    await _connections[removedConnection].DisposeAsync();
+                    _connections.TryRemove(removedConnection, out _);
                 }
                 catch (Exception ex)
                 {
@@ -151,7 +153,8 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
                     {
                         await existingConnection.StopAsync(stoppingToken);
                     }
-                    _connections.Remove(connection.Id);
+                    await existingConnection.DisposeAsync();
+                    _connections.TryRemove(connection.Id, out _);
                 }
 
                 Serilog.Log.Information("=== HubConnectionWorker.ConnectToServerAsync: Creating hub connection for server ID: {ServerId} ===", connection.Id);
@@ -175,7 +178,15 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
                     });
 
                     Serilog.Log.Information("=== HubConnectionWorker.ConnectToServerAsync: Starting hub connection ===");
-                    await conn.StartAsync(stoppingToken);
+                    try
+                    {
+                        await conn.StartAsync(stoppingToken);
+                    }
+                    catch
+                    {
+                        await conn.DisposeAsync();
+                        throw;
+                    }
 
                     Serilog.Log.Information("=== HubConnectionWorker.ConnectToServerAsync: Connection started. State: {ConnectionState} ===", conn.State);
 
@@ -469,8 +480,8 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
             else
             {
                 url = connection.ServerUrl.Replace("/oauth", "").EndsWith('/')
-                    ? connection.ServerUrl + "auraApi"
-                    : connection.ServerUrl + "/auraApi";
+                    ? connection.ServerUrl.Replace("/oauth", "") + "auraApi"
+                    : connection.ServerUrl.Replace("/oauth", "") + "/auraApi";
 
                 Serilog.Log.Information("=== HubConnectionWorker.CreateHubConnectionAsync: Connecting to {Url} ===", url);
             }
@@ -707,7 +718,8 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
                         Serilog.Log.Information("Stopping existing connection for server ID: {ServerConnectionId}", serverConnectionId);
                         await existingConnection.StopAsync();
                     }
-                    _connections.Remove(serverConnectionId);
+                    await existingConnection.DisposeAsync();
+                    _connections.TryRemove(serverConnectionId, out _);
 
                     using var scope = _serviceScopeFactory.CreateScope();
                     var serverConnectionService = scope.ServiceProvider.GetRequiredService<IServerConnectionService>();
