@@ -126,7 +126,7 @@ public enum ExceptionErrorCode
     [ExceptionCategory("Accounting Error")]
     AccountingErrorFJInvalidAccount = 29,
 
-    [Description("Formatted Journal '{0}' line {1}, field '{1}'\r\nError {2} - '{3}' \r\n was returned when evaluating data '{4}'.")]
+    [Description("Formatted Journal '{0}' line {1}, field '{2}'\r\nError {3} - '{4}' \r\n was returned when evaluating data '{5}'.")]
     [ExceptionCategory("Accounting Error")]
     AccountingErrorFJDataEvalError = 30,
 

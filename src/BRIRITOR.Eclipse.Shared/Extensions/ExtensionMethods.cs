@@ -178,7 +178,7 @@ namespace BRIRITOR.Eclipse.Shared.Extensions
         {
             
             if(IsEmpty(toEncode)) return null;
-            var bytes = Encoding.ASCII.GetBytes(toEncode);
+            var bytes = Encoding.UTF8.GetBytes(toEncode);
             return Convert.ToBase64String(bytes);
         }
 
@@ -627,13 +627,13 @@ namespace BRIRITOR.Eclipse.Shared.Extensions
         public static decimal ToDecimal(this object text, decimal defaultValue = 0)
         {
             if (text == null) return defaultValue;
-            return ToDecimal(text.ToString(), 0);
+            return ToDecimal(text.ToString(), defaultValue);
         }
 
         public static decimal? ToDecimalOrNull(this object text)
         {
             if (text == null) return default;
-            return ToDecimal(text.ToString(), 0);
+            return ToDecimalNull(text.ToString());
         }
 
 
@@ -687,7 +687,7 @@ namespace BRIRITOR.Eclipse.Shared.Extensions
             TruncateSigns(ref text, ref sign);
 
             if (double.TryParse(text, out result)) return result * sign;
-            return 0;
+            return defaultValue;
         }
 
         private static void TruncateSigns(ref string text, ref double sign)
@@ -805,8 +805,8 @@ namespace BRIRITOR.Eclipse.Shared.Extensions
         public static string ConvertLineFeedToCarriageReturnLineFeed(this string text)
         {
             if (text == null) return null;
-            if (text.Contains("\r\n")) return text;
             if (text.Contains("\r\r\n")) return text.Replace("\r\r\n", "\r\n");
+            if (text.Contains("\r\n")) return text;
             if (text.Contains("\n")) return text.Replace("\n", "\r\n");
             return text;
         }
@@ -1201,7 +1201,7 @@ namespace BRIRITOR.Eclipse.Shared.Extensions
             if (date == null) return null;
             DateTime result;
 
-            if (DateTime.TryParse(date.ToString(), out result)) return result;
+            if (DateTime.TryParse(date.Value.ToString("o"), null, DateTimeStyles.RoundtripKind, out result)) return result;
             return null;
         }
 
@@ -2225,10 +2225,7 @@ namespace BRIRITOR.Eclipse.Shared.Extensions
         public static float GetTextWidth(string sText, string sFontname, float lFontSize, bool bFontBold)
         {
             float result = -1;
-            Font font = new Font(sFontname, lFontSize);
-
-            if (bFontBold)
-                font = new Font(sFontname, lFontSize, FontStyle.Bold);
+            using Font font = bFontBold ? new Font(sFontname, lFontSize, FontStyle.Bold) : new Font(sFontname, lFontSize);
 
             using (Graphics test = Graphics.FromHwnd(IntPtr.Zero))
             {
