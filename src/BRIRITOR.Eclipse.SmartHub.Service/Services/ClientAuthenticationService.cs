@@ -323,7 +323,7 @@ namespace BRIRITOR.Eclipse.SmartHub.Service.Services
                     else
                     {
                         var baseUrl = serverUrl.Replace("/oauth", "");
-                        auraApiUrl = baseUrl.EndsWith('/') ? $"{serverUrl}auraApi" : $"{serverUrl}/auraApi";
+                        auraApiUrl = baseUrl.EndsWith('/') ? $"{baseUrl}auraApi" : $"{baseUrl}/auraApi";
                         Log.Information("=== HubConnectionWorker.CreateHubConnectionAsync: Connecting to {Url} ===", auraApiUrl);
                     }
 
