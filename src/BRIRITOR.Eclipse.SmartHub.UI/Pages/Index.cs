@@ -35,7 +35,7 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Pages
         private SignalRService SignalRService { get; set; }
         private ServerConnectionApiModel serverToEdit = new ServerConnectionApiModel();
         private List<ServerConnectionApiModel> serverDetails;
-        private List<ServerConnectionApiModel> serverDetailsReader = new List<ServerConnectionApiModel>();
+        private List<ServerConnectionApiModel>? serverDetailsReader;
         private HubConnection? hubConnection;
         private bool showEditModal = false;
         private bool showDeleteModal = false;
@@ -415,6 +415,7 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Pages
                 await this.blazorService.SyncConnection(serverId); 
                 var selectedServerDetail = this.serverDetails.FirstOrDefault(s => s.Id == serverId);
                 selectedServerDetail.Status = ConnectionStatus.Connecting.ToString();
+                await UpdateServerStatus(serverId, selectedServerDetail.Status);
                 StateHasChanged();
                 ToastService.ShowInfo("Syncing with Aura server.... Please wait");
             }
@@ -558,7 +559,7 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Pages
                 Console.WriteLine($"Error logging in to server: {ex}");
             }
         }
-        private async void logout()
+        private async Task logout()
         {
             // Read authentication data from bz_session cookie
             var authState = await JSRuntime.InvokeAsync<string>("eval", @"

@@ -114,7 +114,14 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Pages
 
         protected override async Task OnInitializedAsync()
         {
-            await SignalRService.StartAsync();
+            try
+            {
+                await SignalRService.StartAsync();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine($"Failed to start SignalR connection in Login page: {ex.Message}");
+            }
         }
         private async Task Authenticate()
         {
@@ -155,6 +162,10 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Pages
                     StateHasChanged();
                 }
             }
+            else
+            {
+                _errorMessage = "Cannot sign in. SignalR connection is not available.";
+            }
 
         }
 
@@ -178,9 +189,9 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Pages
                 (function() {{
                     const cookies = document.cookie.split(';');
                     for (let cookie of cookies) {{
-                        const [name, value] = cookie.trim().split('=');
+                        const [name, ...value] = cookie.trim().split('=');
                         if (name === 'baseUrl') {{
-                            return value;
+                            return value.join('=');
                         }}
                     }}
                     return '';

@@ -63,9 +63,9 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Services
 
         public async Task<AuthenticationResult> IsServerAuthenticated(string authState)
         {
-            await EnsureConnectionStarted();
             try
             {
+                await EnsureConnectionStarted();
                 return await this.HubConnection.InvokeAsync<AuthenticationResult>("IsServerAuthenticated", authState);
             }
             catch (Exception ex)
@@ -77,9 +77,9 @@ namespace BRIRITOR.Eclipse.SmartHub.UI.Services
 
         public async Task<bool> Logout(string authState)
         {
-            await EnsureConnectionStarted();
             try
             {
+                await EnsureConnectionStarted();
                 return await this.HubConnection.InvokeAsync<bool>("Logout", authState);
             }
             catch (Exception ex)
