@@ -13,7 +13,7 @@ public class ServerConnectionApiModel
         get => _serverUrl;
         set
         {
-            _serverUrl = value?.TrimEnd('/') + '/';
+            _serverUrl = value == null ? null : value.TrimEnd('/') + '/';
         }
     }
     public DateTime? UpdatedAt { get; set; }
