@@ -479,9 +479,10 @@ namespace BRIRITOR.Eclipse.SmartHub.Server.Workers
             }
             else
             {
-                url = connection.ServerUrl.Replace("/oauth", "").EndsWith('/')
-                    ? connection.ServerUrl.Replace("/oauth", "") + "auraApi"
-                    : connection.ServerUrl.Replace("/oauth", "") + "/auraApi";
+                var baseUrl = connection.ServerUrl.Replace("/oauth", "");
+                url = baseUrl.EndsWith('/')
+                    ? baseUrl + "auraApi"
+                    : baseUrl + "/auraApi";
 
                 Serilog.Log.Information("=== HubConnectionWorker.CreateHubConnectionAsync: Connecting to {Url} ===", url);
             }
